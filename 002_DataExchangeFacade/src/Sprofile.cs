@@ -1,0 +1,27 @@
+using std;
+
+namespace DataExchangeFacade
+{
+    public class Sprofile : Composite
+    {
+        public Sprofile()
+        {
+        }
+
+        /// <summary>
+        /// Pre-order walk: the visitor sees this profile as a plain Composite first, then each
+        /// child in index order.
+        /// </summary>
+        public override void accept(ComponentVisitor v)
+        {
+            v.apply((Composite)this);
+            checked
+            {
+                for (int i = 0; i < ((Composite)this).countChild(); i++)
+                {
+                    ((Composite)this).getChild(i).accept(v);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,108 @@
+using System;
+using System.Diagnostics;
+using System.Runtime.InteropServices;
+
+namespace DataExchangeFacade
+{
+    public partial class occDataExchange : IDisposable
+    {
+        private string mFileName;
+
+        private string mFileSuffix;
+
+        private IComponent mRootElement;
+
+        public occDataExchange()
+        {
+        }
+
+        ~occDataExchange()
+        {
+            Dispose(false);
+        }
+
+        [DebuggerNonUserCode]
+        private void Destroy()
+        {
+            Release();
+        }
+
+        public void setFileName(string fileName)
+        {
+            mFileName = fileName;
+        }
+
+        public void setFileSuffix(string suffix)
+        {
+            mFileSuffix = suffix;
+        }
+
+        public void setRootElement(IComponent root)
+        {
+            mRootElement = root;
+        }
+
+        /// <summary>
+        /// A new ModelVisitor is built on every call. This throws NullReferenceException if no root
+        /// was set with setRootElement.
+        /// </summary>
+        public void buildModel()
+        {
+            ModelVisitor modelVisitor = null;
+            modelVisitor = new ModelVisitor();
+            mRootElement.accept(modelVisitor);
+        }
+
+        /// <summary>
+        /// The model is always built before any export. The suffix must match exactly, in lower
+        /// case with its leading dot. Any other suffix, or null, builds the model but exports
+        /// nothing and raises no error.
+        /// </summary>
+        public void perform()
+        {
+            buildModel();
+            if (checked(this.mFileSuffix == ".iges"))
+            {
+                exportIges();
+                return;
+            }
+            if (checked(this.mFileSuffix == ".step"))
+            {
+                exportStep();
+                return;
+            }
+            if (checked(this.mFileSuffix == ".stl"))
+            {
+                exportStl();
+                return;
+            }
+            if (checked(this.mFileSuffix == ".3ds"))
+            {
+                export3ds();
+            }
+        }
+
+        private void Release()
+        {
+        }
+
+        [DebuggerNonUserCode]
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                Destroy();
+            }
+            else
+            {
+                Release();
+            }
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}
