@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 
 namespace DataExchangeFacade
 {
@@ -8,6 +9,53 @@ namespace DataExchangeFacade
         /// Native axis owned by this object and freed on Dispose.
         /// </summary>
         private unsafe gp_Ax1* mAxis;
+
+        /// <summary>
+        /// An axis through the origin along Z.
+        /// </summary>
+        public unsafe AxisDirection()
+        {
+            mAxis = gp_Ax1_New();
+        }
+
+        public unsafe void setLocation(double[] pos)
+        {
+            gp_Ax1_SetLocation(mAxis, pos);
+        }
+
+        public unsafe void setDirection(double[] dir)
+        {
+            gp_Ax1_SetDirection(mAxis, dir);
+        }
+
+        /// <summary>
+        /// Moves the location d along the direction.
+        /// </summary>
+        public unsafe void offset(double d)
+        {
+            gp_Ax1_Translate(mAxis, d);
+        }
+
+        [DllImport(Module1.Library)]
+        private static extern unsafe gp_Ax1* gp_Ax1_New();
+
+        [DllImport(Module1.Library)]
+        private static extern unsafe void gp_Ax1_Dispose(gp_Ax1* axis);
+
+        [DllImport(Module1.Library)]
+        private static extern unsafe gp_Pnt* gp_Ax1_Location(gp_Ax1* axis);
+
+        [DllImport(Module1.Library)]
+        private static extern unsafe gp_Dir* gp_Ax1_Direction(gp_Ax1* axis);
+
+        [DllImport(Module1.Library)]
+        private static extern unsafe void gp_Ax1_SetLocation(gp_Ax1* axis, double[] pos);
+
+        [DllImport(Module1.Library)]
+        private static extern unsafe void gp_Ax1_SetDirection(gp_Ax1* axis, double[] dir);
+
+        [DllImport(Module1.Library)]
+        private static extern unsafe void gp_Ax1_Translate(gp_Ax1* axis, double d);
 
         private void destroy()
         {

@@ -5,8 +5,11 @@ using System.Runtime.InteropServices;
 namespace DataExchangeFacade
 {
     /// <summary>
-    /// Gives each part's direct children the part's position and orientation. It holds native shape
-    /// list and iterator pointers, which Dispose or the finalizer releases.
+    /// Builds the solid of each part with dimensions in the current element's coordinates, sets it
+    /// on the part and appends it to a native shape list, which init, more, current and next walk.
+    /// Negative parts are cut out of the part that owns them and are not appended themselves.
+    /// Nozzles and fittings give their direct children their position and orientation first. The
+    /// list and iterator pointers are released by Dispose or the finalizer.
     /// </summary>
     public class ExportVisitor : ComponentVisitor, IDisposable
     {
@@ -15,6 +18,17 @@ namespace DataExchangeFacade
         private unsafe TopoDS_ListOfShape* mShapes;
 
         private unsafe TopoDS_ListIteratorOfListOfShape* mShapeItr;
+
+        /// <summary>
+        /// The local origin, where Box and NegativeBox are centred.
+        /// </summary>
+        private static readonly double[] Origin = new double[3];
+
+        public unsafe ExportVisitor()
+        {
+            mShapes = Module1.TopoDS_ListOfShape_New();
+            mShapeItr = Module1.TopoDS_ListIteratorOfListOfShape_New();
+        }
 
         ~ExportVisitor()
         {
@@ -169,9 +183,111 @@ namespace DataExchangeFacade
         /// <summary>
         /// Snout children are not repositioned by this visitor.
         /// </summary>
-        public override void apply(Snout snout)
+        public override unsafe void apply(Snout snout)
         {
+            double[] offset = new double[3] { snout.getXOffset(), snout.getYOffset(), 0.0 };
+            append(snout, BRepOffsetAPI_ThruSections_Frustum(snout.getPosition(), snout.getOrientation(), null,
+                -snout.getHeight() / 2, snout.getBottomDiameter() / 2, snout.getHeight() / 2, snout.getTopDiameter() / 2, offset));
         }
+
+        public override unsafe void apply(Box box)
+        {
+            append(box, BRepPrimAPI_MakeBox_Shape(box.getPosition(), box.getOrientation(), Origin,
+                box.getLength(), box.getWidth(), box.getHeight()));
+        }
+
+        public override unsafe void apply(NegativeBox box)
+        {
+            box.setShape(BRepPrimAPI_MakeBox_Shape(box.getPosition(), box.getOrientation(), Origin,
+                box.getLength(), box.getWidth(), box.getHeight()));
+        }
+
+        public override unsafe void apply(Cylinder cylinder)
+        {
+            append(cylinder, BRepPrimAPI_MakeCylinder_Shape(cylinder.getPosition(), cylinder.getOrientation(), null,
+                -cylinder.getHeight() / 2, cylinder.getRadius(), cylinder.getHeight()));
+        }
+
+        public override unsafe void apply(NegativeCylinder cylinder)
+        {
+            cylinder.setShape(BRepPrimAPI_MakeCylinder_Shape(cylinder.getPosition(), cylinder.getOrientation(), null,
+                -cylinder.getHeight() / 2, cylinder.getRadius(), cylinder.getHeight()));
+        }
+
+        public override unsafe void apply(Cone cone)
+        {
+            append(cone, BRepOffsetAPI_ThruSections_Frustum(cone.getPosition(), cone.getOrientation(), null,
+                -cone.getHeight() / 2, cone.getBottomRadius(), cone.getHeight() / 2, cone.getTopRadius(), Origin));
+        }
+
+        public override unsafe void apply(Dish dish)
+        {
+            append(dish, BRepPrimAPI_MakeRevol_Dish(dish.getPosition(), dish.getOrientation(), null, 0.0,
+                dish.getDiameter(), dish.getHeight(), dish.getRadius()));
+        }
+
+        public override unsafe void apply(CircularTorus torus)
+        {
+            append(torus, BRepPrimAPI_MakeTorus_Shape(torus.getPosition(), torus.getOrientation(),
+                (torus.getInsideRadius() + torus.getOutsideRadius()) / 2,
+                (torus.getOutsideRadius() - torus.getInsideRadius()) / 2, torus.getAngle()));
+        }
+
+        public override unsafe void apply(Pyramid pyramid)
+        {
+            append(pyramid, BRepOffsetAPI_ThruSections_Pyramid(pyramid.getPosition(), pyramid.getOrientation(),
+                pyramid.getXBottom(), pyramid.getYBottom(), pyramid.getXTop(), pyramid.getYTop(),
+                pyramid.getXOffset(), pyramid.getYOffset(), pyramid.getHeight()));
+        }
+
+        /// <summary>
+        /// Cuts the shapes of the part's negative children out of its shape, sets it on the part and
+        /// appends it to the list. A shape that could not be built (null) is left out.
+        /// </summary>
+        private unsafe void append(IComponent part, TopoDS_Shape* shape)
+        {
+            if (shape == null)
+            {
+                return;
+            }
+            for (int i = 0; i < part.countChild(); i++)
+            {
+                IComponent child = part.getChild(i);
+                if ((child is NegativeBox || child is NegativeCylinder) && child.getShape() != null)
+                {
+                    BRepAlgoAPI_Cut_Shape(shape, child.getShape());
+                }
+            }
+            part.setShape(shape);
+            Module1.TopoDS_ListOfShape_Append(mShapes, shape);
+        }
+
+        [DllImport(Module1.Library)]
+        private static extern unsafe void BRepAlgoAPI_Cut_Shape(TopoDS_Shape* shape, TopoDS_Shape* tool);
+
+        [DllImport(Module1.Library)]
+        private static extern unsafe TopoDS_Shape* BRepPrimAPI_MakeBox_Shape(double[] pos, double[] ori, double[] centre,
+            double length, double width, double height);
+
+        [DllImport(Module1.Library)]
+        private static extern unsafe TopoDS_Shape* BRepPrimAPI_MakeCylinder_Shape(double[] pos, double[] ori, gp_Ax1* axis,
+            double distance, double radius, double height);
+
+        [DllImport(Module1.Library)]
+        private static extern unsafe TopoDS_Shape* BRepOffsetAPI_ThruSections_Frustum(double[] pos, double[] ori, gp_Ax1* axis,
+            double bottom, double bottomRadius, double top, double topRadius, double[] offset);
+
+        [DllImport(Module1.Library)]
+        private static extern unsafe TopoDS_Shape* BRepOffsetAPI_ThruSections_Pyramid(double[] pos, double[] ori,
+            double xBottom, double yBottom, double xTop, double yTop, double xOffset, double yOffset, double height);
+
+        [DllImport(Module1.Library)]
+        private static extern unsafe TopoDS_Shape* BRepPrimAPI_MakeTorus_Shape(double[] pos, double[] ori,
+            double centreRadius, double tubeRadius, double angle);
+
+        [DllImport(Module1.Library)]
+        private static extern unsafe TopoDS_Shape* BRepPrimAPI_MakeRevol_Dish(double[] pos, double[] ori, gp_Ax1* axis,
+            double distance, double diameter, double height, double radius);
 
         [DebuggerNonUserCode]
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)

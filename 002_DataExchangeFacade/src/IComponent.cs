@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 
 namespace DataExchangeFacade
 {
@@ -15,6 +16,9 @@ namespace DataExchangeFacade
         private unsafe TopoDS_Shape* mShape;
 
         public abstract void accept(ComponentVisitor v);
+
+        [DllImport(Module1.Library)]
+        private static extern unsafe void TopoDS_Shape_Dispose(TopoDS_Shape* shape);
       
         public unsafe IComponent()
         {

@@ -1,5 +1,3 @@
-using std;
-
 namespace DataExchangeFacade
 {
     public class Sprofile : Composite

@@ -82,6 +82,59 @@ namespace DataExchangeFacade
             }
         }
 
+        private unsafe void exportIges()
+        {
+            export(IGESControl_Writer_Write);
+        }
+
+        private unsafe void exportStep()
+        {
+            export(STEPControl_Writer_Write);
+        }
+
+        private unsafe void exportStl()
+        {
+            export(StlAPI_Writer_Write);
+        }
+
+        private unsafe void export3ds()
+        {
+            export(Lib3dsFile_Save);
+        }
+
+        private unsafe delegate int Writer(TopoDS_ListOfShape* shapes, string fileName);
+
+        /// <summary>
+        /// Builds every solid of the tree with an ExportVisitor and has the writer put them all in
+        /// the file.
+        /// </summary>
+        private unsafe void export(Writer writer)
+        {
+            using (ExportVisitor exportVisitor = new ExportVisitor())
+            {
+                mRootElement.accept(exportVisitor);
+                TopoDS_ListOfShape* shapes = Module1.TopoDS_ListOfShape_New();
+                for (exportVisitor.init(); exportVisitor.more(); exportVisitor.next())
+                {
+                    Module1.TopoDS_ListOfShape_Append(shapes, exportVisitor.current());
+                }
+                writer(shapes, mFileName);
+                Module1.sk(shapes, 1u);
+            }
+        }
+
+        [DllImport(Module1.Library)]
+        private static extern unsafe int IGESControl_Writer_Write(TopoDS_ListOfShape* shapes, string fileName);
+
+        [DllImport(Module1.Library)]
+        private static extern unsafe int STEPControl_Writer_Write(TopoDS_ListOfShape* shapes, string fileName);
+
+        [DllImport(Module1.Library)]
+        private static extern unsafe int StlAPI_Writer_Write(TopoDS_ListOfShape* shapes, string fileName);
+
+        [DllImport(Module1.Library)]
+        private static extern unsafe int Lib3dsFile_Save(TopoDS_ListOfShape* shapes, string fileName);
+
         private void Release()
         {
         }
