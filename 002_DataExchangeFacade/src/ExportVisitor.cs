@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 
@@ -240,6 +241,109 @@ namespace DataExchangeFacade
                 pyramid.getXOffset(), pyramid.getYOffset(), pyramid.getHeight()));
         }
 
+        public override unsafe void apply(Sbox box)
+        {
+            double[] centre = new double[3] { box.getX(), box.getY(), box.getZ() };
+            append(box, BRepPrimAPI_MakeBox_Shape(box.getPosition(), box.getOrientation(), centre,
+                box.getLength(), box.getWidth(), box.getHeight()));
+        }
+
+        public override unsafe void apply(Scylinder cylinder)
+        {
+            append(cylinder, BRepPrimAPI_MakeCylinder_Shape(cylinder.getPosition(), cylinder.getOrientation(),
+                axisOf(cylinder.getAxis()), cylinder.getDistance(), cylinder.getDiameter() / 2, cylinder.getHeight()));
+        }
+
+        public override unsafe void apply(Lcylinder cylinder)
+        {
+            append(cylinder, BRepPrimAPI_MakeCylinder_Shape(cylinder.getPosition(), cylinder.getOrientation(),
+                axisOf(cylinder.getAxis()), cylinder.getBottomDistance(), cylinder.getDiameter() / 2,
+                cylinder.getTopDistance() - cylinder.getBottomDistance()));
+        }
+
+        public override unsafe void apply(Sctorus torus)
+        {
+            append(torus, BRepPrimAPI_MakeTorus_Arc(torus.getPosition(), torus.getOrientation(),
+                axisOf(torus.getAxisA()), axisOf(torus.getAxisB()), torus.getDiameter()));
+        }
+
+        public override unsafe void apply(Sdish dish)
+        {
+            append(dish, BRepPrimAPI_MakeRevol_Dish(dish.getPosition(), dish.getOrientation(), axisOf(dish.getAxis()),
+                dish.getDistance(), dish.getDiameter(), dish.getHeight(), dish.getRadius()));
+        }
+
+        public override unsafe void apply(Lsnout snout)
+        {
+            double[] offset = new double[3];
+            for (int i = 0; snout.getAxisB() != null && i < 3; i++)
+            {
+                offset[i] = snout.getAxisB().getDirection()[i] * snout.getOffset();
+            }
+            append(snout, BRepOffsetAPI_ThruSections_Frustum(snout.getPosition(), snout.getOrientation(),
+                axisOf(snout.getAxisA()), snout.getBottomDistance(), snout.getBottomDiameter() / 2,
+                snout.getTopDistance(), snout.getTopDiameter() / 2, offset));
+        }
+
+        /// <summary>
+        /// The tube starts at its position and runs its length along its orientation.
+        /// </summary>
+        public override unsafe void apply(Tubing tubing)
+        {
+            append(tubing, BRepPrimAPI_MakeCylinder_Shape(tubing.getPosition(), tubing.getOrientation(), null, 0.0,
+                tubing.getOutsideDiameter() / 2, tubing.getLength()));
+        }
+
+        public override unsafe void apply(Extrusion extrusion)
+        {
+            double[] points;
+            double[] radii;
+            loopOf(extrusion, out points, out radii);
+            append(extrusion, BRepPrimAPI_MakePrism_Loop(points, radii, radii.Length, extrusion.getOrientation(),
+                extrusion.getHeight()));
+        }
+
+        public override unsafe void apply(Revolution revolution)
+        {
+            double[] points;
+            double[] radii;
+            loopOf(revolution, out points, out radii);
+            append(revolution, BRepPrimAPI_MakeRevol_Loop(points, radii, radii.Length, revolution.getPosition(),
+                revolution.getOrientation(), revolution.getAngle()));
+        }
+
+        /// <summary>
+        /// The positions (x, y, z each) and fillet radii of the vertices of the part's loops.
+        /// </summary>
+        private static void loopOf(Composite part, out double[] points, out double[] radii)
+        {
+            List<double> pointList = new List<double>();
+            List<double> radiusList = new List<double>();
+            for (int i = 0; i < part.countChild(); i++)
+            {
+                IComponent loop = part.getChild(i);
+                for (int j = 0; loop is Loop && j < loop.countChild(); j++)
+                {
+                    Vertex vertex = loop.getChild(j) as Vertex;
+                    if (vertex != null)
+                    {
+                        pointList.AddRange(vertex.getPosition());
+                        radiusList.Add(vertex.getFilletRadius());
+                    }
+                }
+            }
+            points = pointList.ToArray();
+            radii = radiusList.ToArray();
+        }
+
+        /// <summary>
+        /// The native axis, or null (the local Z axis) where the part has none.
+        /// </summary>
+        private static unsafe gp_Ax1* axisOf(AxisDirection axis)
+        {
+            return axis == null ? null : axis.getAxis();
+        }
+
         /// <summary>
         /// Cuts the shapes of the part's negative children out of its shape, sets it on the part and
         /// appends it to the list. A shape that could not be built (null) is left out.
@@ -284,6 +388,18 @@ namespace DataExchangeFacade
         [DllImport(Module1.Library)]
         private static extern unsafe TopoDS_Shape* BRepPrimAPI_MakeTorus_Shape(double[] pos, double[] ori,
             double centreRadius, double tubeRadius, double angle);
+
+        [DllImport(Module1.Library)]
+        private static extern unsafe TopoDS_Shape* BRepPrimAPI_MakeTorus_Arc(double[] pos, double[] ori, gp_Ax1* a,
+            gp_Ax1* b, double diameter);
+
+        [DllImport(Module1.Library)]
+        private static extern unsafe TopoDS_Shape* BRepPrimAPI_MakePrism_Loop(double[] points, double[] radii, int count,
+            double[] ori, double height);
+
+        [DllImport(Module1.Library)]
+        private static extern unsafe TopoDS_Shape* BRepPrimAPI_MakeRevol_Loop(double[] points, double[] radii, int count,
+            double[] pos, double[] ori, double angle);
 
         [DllImport(Module1.Library)]
         private static extern unsafe TopoDS_Shape* BRepPrimAPI_MakeRevol_Dish(double[] pos, double[] ori, gp_Ax1* axis,
