@@ -161,6 +161,9 @@ namespace Aveva.Addin.ModelDataExchangeAddin
                 strDirection = strDirection.Replace("DDANGLE", mModelElement.GetAsString(DbAttributeInstance.ANGL));
             }
             Direction dirRet = Direction.Create(strDirection);
+            ad.setDirection(new double[3]{dirRet.East, dirRet.North, dirRet.Up});
+            ad.offset(dDistance);
+            // Reversing flips only the direction, after the point has been placed.
             if(isOpposite)
             {
                 dirRet = dirRet.Opposite();
@@ -168,7 +171,6 @@ namespace Aveva.Addin.ModelDataExchangeAddin
 
             double[] Dir = new double[3]{dirRet.East, dirRet.North, dirRet.Up};
             ad.setDirection(Dir);
-            ad.offset(dDistance);        
         }
 
         /// <summary>
@@ -193,13 +195,37 @@ namespace Aveva.Addin.ModelDataExchangeAddin
 
         }
 
+        /// <summary>
+        /// The direction comes from PAXI, as for an axial point, and the location from PX, PY and
+        /// PZ, as for a Cartesian point. Reversing flips only the direction.
+        /// </summary>
         public void MakeMixedTypePoint(DbElement pnt, bool isOpposite, AxisDirection ad)
         {
+            string strDirection = pnt.GetAsString(DbAttributeInstance.PAXI);
+            if (strDirection.Contains("DDANGLE"))
+            {
+                strDirection = strDirection.Replace("DDANGLE", mModelElement.GetAsString(DbAttributeInstance.ANGL));
+            }
+            double dx = EvalDouble(pnt.GetAsString(DbAttributeInstance.PX));
+            double dy = EvalDouble(pnt.GetAsString(DbAttributeInstance.PY));
+            double dz = EvalDouble(pnt.GetAsString(DbAttributeInstance.PZ));
+            Direction dirRet = Direction.Create(strDirection);
+            if(isOpposite)
+            {
+                dirRet = dirRet.Opposite();
+            }
 
+            ad.setDirection(new double[3]{dirRet.East, dirRet.North, dirRet.Up});
+            ad.setLocation(new double[3]{dx, dy, dz});
         }
+
+        /// <summary>
+        /// The location comes from PX, PY and PZ and the direction from PTCD, as for a Cartesian
+        /// point.
+        /// </summary>
         public void MakePositionTypePoint(DbElement pnt, bool isOpposite, AxisDirection ad)
         {
-
+            MakeCartesianPoint(pnt, isOpposite, ad);
         }
     }
 }
