@@ -161,9 +161,6 @@ namespace Aveva.Addin.ModelDataExchangeAddin
                 strDirection = strDirection.Replace("DDANGLE", mModelElement.GetAsString(DbAttributeInstance.ANGL));
             }
             Direction dirRet = Direction.Create(strDirection);
-            ad.setDirection(new double[3]{dirRet.East, dirRet.North, dirRet.Up});
-            ad.offset(dDistance);
-            // Reversing flips only the direction, after the point has been placed.
             if(isOpposite)
             {
                 dirRet = dirRet.Opposite();
@@ -171,6 +168,8 @@ namespace Aveva.Addin.ModelDataExchangeAddin
 
             double[] Dir = new double[3]{dirRet.East, dirRet.North, dirRet.Up};
             ad.setDirection(Dir);
+            // Reversing flips only the direction: the point stays dDistance along the unreversed one.
+            ad.offset(isOpposite ? -dDistance : dDistance);
         }
 
         /// <summary>
