@@ -34,7 +34,7 @@
 #include <lib3ds/file.h>
 #include <lib3ds/mesh.h>
 #include <cstdio>
-#include <cstring>
+#include <cmath>
 
 #define EXPORT extern "C" __attribute__((visibility("default")))
 #define TRY(expr) try { return expr; } catch (const Standard_Failure&) { return nullptr; }
