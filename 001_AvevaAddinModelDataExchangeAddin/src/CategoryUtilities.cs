@@ -152,8 +152,21 @@ namespace Aveva.Addin.ModelDataExchangeAddin
         }
         public void MakeAxialPoint(DbElement pnt, bool isOpposite, AxisDirection ad)
         {
-            string strDirection = pnt.GetAsString(DbAttributeInstance.PAXI);
             double dDistance = EvalDouble(pnt.GetAsString(DbAttributeInstance.PDIS));
+            Direction dirRet = AxisOf(pnt, isOpposite);
+
+            double[] Dir = new double[3]{dirRet.East, dirRet.North, dirRet.Up};
+            ad.setDirection(Dir);
+            // Reversing flips only the direction: the point stays dDistance along the unreversed one.
+            ad.offset(isOpposite ? -dDistance : dDistance);
+        }
+
+        /// <summary>
+        /// The point's PAXI direction, reversed where isOpposite is set.
+        /// </summary>
+        private Direction AxisOf(DbElement pnt, bool isOpposite)
+        {
+            string strDirection = pnt.GetAsString(DbAttributeInstance.PAXI);
             // PAXI goes straight to Direction.Create, not through EvalDouble, so DDANGLE has to be
             // substituted here.
             if (strDirection.Contains("DDANGLE"))
@@ -165,11 +178,7 @@ namespace Aveva.Addin.ModelDataExchangeAddin
             {
                 dirRet = dirRet.Opposite();
             }
-
-            double[] Dir = new double[3]{dirRet.East, dirRet.North, dirRet.Up};
-            ad.setDirection(Dir);
-            // Reversing flips only the direction: the point stays dDistance along the unreversed one.
-            ad.offset(isOpposite ? -dDistance : dDistance);
+            return dirRet;
         }
 
         /// <summary>
@@ -200,19 +209,10 @@ namespace Aveva.Addin.ModelDataExchangeAddin
         /// </summary>
         public void MakeMixedTypePoint(DbElement pnt, bool isOpposite, AxisDirection ad)
         {
-            string strDirection = pnt.GetAsString(DbAttributeInstance.PAXI);
-            if (strDirection.Contains("DDANGLE"))
-            {
-                strDirection = strDirection.Replace("DDANGLE", mModelElement.GetAsString(DbAttributeInstance.ANGL));
-            }
             double dx = EvalDouble(pnt.GetAsString(DbAttributeInstance.PX));
             double dy = EvalDouble(pnt.GetAsString(DbAttributeInstance.PY));
             double dz = EvalDouble(pnt.GetAsString(DbAttributeInstance.PZ));
-            Direction dirRet = Direction.Create(strDirection);
-            if(isOpposite)
-            {
-                dirRet = dirRet.Opposite();
-            }
+            Direction dirRet = AxisOf(pnt, isOpposite);
 
             ad.setDirection(new double[3]{dirRet.East, dirRet.North, dirRet.Up});
             ad.setLocation(new double[3]{dx, dy, dz});
