@@ -234,6 +234,22 @@ namespace ModelDataExchange.Tests
             }
         }
 
+        [Fact]
+        public void Dispose_Twice_FreesEachNativeObjectOnce()
+        {
+            Box box = Part(new Box(), 0, 0, 0, Up);
+            box.setLength(10);
+            box.setWidth(10);
+            box.setHeight(10);
+            ExportVisitor visitor = new ExportVisitor();
+            box.accept(visitor);
+            AxisDirection axis = new AxisDirection();
+            foreach (IDisposable owner in new IDisposable[] { box, visitor, axis, box, visitor, axis })
+            {
+                owner.Dispose();
+            }
+        }
+
         private static T Part<T>(T part, double x, double y, double z, double[] orientation) where T : IComponent
         {
             part.setPosition(new[] { x, y, z });

@@ -65,6 +65,7 @@ namespace DataExchangeFacade
         private unsafe void release()
         {
             gp_Ax1_Dispose(mAxis);
+            mAxis = null;
         }
 
         protected virtual void Dispose(bool disposing)

@@ -51,8 +51,10 @@ namespace DataExchangeFacade
                 if (a != null)
                 {
                     Module1.sk((void*)a, 1u);
+                    mShapes = null;
                 }
                 Module1.vs((void*)mShapeItr);
+                mShapeItr = null;
             }
         }
 

@@ -40,6 +40,7 @@ namespace DataExchangeFacade
                 TopoDS_Shape* DMFace = mShape;
                 if (DMFace != null)
                     TopoDS_Shape_Dispose(DMFace);
+                mShape = null;
             }
         }
 
@@ -133,10 +134,12 @@ namespace DataExchangeFacade
         }
 
         /// <summary>
-        /// Takes ownership: the shape is disposed together with this component.
+        /// Takes ownership: the shape is disposed together with this component, or when another
+        /// shape is set in its place.
         /// </summary>
         public unsafe void setShape(TopoDS_Shape* shape)
         {
+            release();
             mShape = shape;
         }
 
