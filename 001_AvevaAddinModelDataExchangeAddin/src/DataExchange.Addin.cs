@@ -116,6 +116,7 @@ namespace Aveva.Addin.ModelDataExchangeAddin
             // create the 3d cad file from the model data
                 occ.perform();
             }
+            SaveDialog.Dispose();
         }
     }
 }
