@@ -82,7 +82,7 @@ EXPORT void TopoDS_Shape_Dispose(TopoDS_Shape* shape) { delete shape; }
 
 EXPORT TopoDS_ListOfShape* TopoDS_ListOfShape_New() { return new TopoDS_ListOfShape(); }
 
-EXPORT void TopoDS_ListOfShape_Dispose(TopoDS_ListOfShape* list, unsigned int) { delete list; }
+EXPORT void TopoDS_ListOfShape_Dispose(TopoDS_ListOfShape* list) { delete list; }
 
 EXPORT void TopoDS_ListOfShape_Append(TopoDS_ListOfShape* list, const TopoDS_Shape* shape) { list->Append(*shape); }
 

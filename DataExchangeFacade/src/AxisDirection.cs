@@ -36,25 +36,25 @@ namespace DataExchangeFacade
             gp_Ax1_Translate(mAxis, d);
         }
 
-        [DllImport(Module1.Library)]
+        [DllImport(NativeMethods.Library)]
         private static extern unsafe gp_Ax1* gp_Ax1_New();
 
-        [DllImport(Module1.Library)]
+        [DllImport(NativeMethods.Library)]
         private static extern unsafe void gp_Ax1_Dispose(gp_Ax1* axis);
 
-        [DllImport(Module1.Library)]
+        [DllImport(NativeMethods.Library)]
         private static extern unsafe gp_Pnt* gp_Ax1_Location(gp_Ax1* axis);
 
-        [DllImport(Module1.Library)]
+        [DllImport(NativeMethods.Library)]
         private static extern unsafe gp_Dir* gp_Ax1_Direction(gp_Ax1* axis);
 
-        [DllImport(Module1.Library)]
+        [DllImport(NativeMethods.Library)]
         private static extern unsafe void gp_Ax1_SetLocation(gp_Ax1* axis, double[] pos);
 
-        [DllImport(Module1.Library)]
+        [DllImport(NativeMethods.Library)]
         private static extern unsafe void gp_Ax1_SetDirection(gp_Ax1* axis, double[] dir);
 
-        [DllImport(Module1.Library)]
+        [DllImport(NativeMethods.Library)]
         private static extern unsafe void gp_Ax1_Translate(gp_Ax1* axis, double d);
 
         private void destroy()

@@ -27,8 +27,8 @@ namespace DataExchangeFacade
 
         public unsafe ExportVisitor()
         {
-            mShapes = Module1.TopoDS_ListOfShape_New();
-            mShapeItr = Module1.TopoDS_ListIteratorOfListOfShape_New();
+            mShapes = NativeMethods.TopoDS_ListOfShape_New();
+            mShapeItr = NativeMethods.TopoDS_ListIteratorOfListOfShape_New();
         }
 
         ~ExportVisitor()
@@ -50,10 +50,10 @@ namespace DataExchangeFacade
             {
                 if (a != null)
                 {
-                    Module1.sk((void*)a, 1u);
+                    NativeMethods.TopoDS_ListOfShape_Dispose(a);
                     mShapes = null;
                 }
-                Module1.vs((void*)mShapeItr);
+                NativeMethods.TopoDS_ListIteratorOfListOfShape_Dispose(mShapeItr);
                 mShapeItr = null;
             }
         }
@@ -63,23 +63,23 @@ namespace DataExchangeFacade
         /// </summary>
         public unsafe void init()
         {
-            Module1.aku(mShapeItr, mShapes);
+            NativeMethods.TopoDS_ListIteratorOfListOfShape_Initialize(mShapeItr, mShapes);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe bool more()
         {
-            return Module1.vq(mShapeItr) == 1u;
+            return NativeMethods.TopoDS_ListIteratorOfListOfShape_More(mShapeItr) == 1u;
         }
 
         public unsafe void next()
         {
-            Module1.akt(mShapeItr);
+            NativeMethods.TopoDS_ListIteratorOfListOfShape_Next(mShapeItr);
         }
 
         public unsafe TopoDS_Shape* current()
         {
-            return Module1.aks(mShapeItr);
+            return NativeMethods.TopoDS_ListIteratorOfListOfShape_Value(mShapeItr);
         }
 
         /// <summary>
@@ -365,45 +365,45 @@ namespace DataExchangeFacade
                 }
             }
             part.setShape(shape);
-            Module1.TopoDS_ListOfShape_Append(mShapes, shape);
+            NativeMethods.TopoDS_ListOfShape_Append(mShapes, shape);
         }
 
-        [DllImport(Module1.Library)]
+        [DllImport(NativeMethods.Library)]
         private static extern unsafe void BRepAlgoAPI_Cut_Shape(TopoDS_Shape* shape, TopoDS_Shape* tool);
 
-        [DllImport(Module1.Library)]
+        [DllImport(NativeMethods.Library)]
         private static extern unsafe TopoDS_Shape* BRepPrimAPI_MakeBox_Shape(double[] pos, double[] ori, double[] centre,
             double length, double width, double height);
 
-        [DllImport(Module1.Library)]
+        [DllImport(NativeMethods.Library)]
         private static extern unsafe TopoDS_Shape* BRepPrimAPI_MakeCylinder_Shape(double[] pos, double[] ori, gp_Ax1* axis,
             double distance, double radius, double height);
 
-        [DllImport(Module1.Library)]
+        [DllImport(NativeMethods.Library)]
         private static extern unsafe TopoDS_Shape* BRepOffsetAPI_ThruSections_Frustum(double[] pos, double[] ori, gp_Ax1* axis,
             double bottom, double bottomRadius, double top, double topRadius, double[] offset);
 
-        [DllImport(Module1.Library)]
+        [DllImport(NativeMethods.Library)]
         private static extern unsafe TopoDS_Shape* BRepOffsetAPI_ThruSections_Pyramid(double[] pos, double[] ori,
             double xBottom, double yBottom, double xTop, double yTop, double xOffset, double yOffset, double height);
 
-        [DllImport(Module1.Library)]
+        [DllImport(NativeMethods.Library)]
         private static extern unsafe TopoDS_Shape* BRepPrimAPI_MakeTorus_Shape(double[] pos, double[] ori,
             double centreRadius, double tubeRadius, double angle);
 
-        [DllImport(Module1.Library)]
+        [DllImport(NativeMethods.Library)]
         private static extern unsafe TopoDS_Shape* BRepPrimAPI_MakeTorus_Arc(double[] pos, double[] ori, gp_Ax1* a,
             gp_Ax1* b, double diameter);
 
-        [DllImport(Module1.Library)]
+        [DllImport(NativeMethods.Library)]
         private static extern unsafe TopoDS_Shape* BRepPrimAPI_MakePrism_Loop(double[] points, double[] radii, int count,
             double[] ori, double height);
 
-        [DllImport(Module1.Library)]
+        [DllImport(NativeMethods.Library)]
         private static extern unsafe TopoDS_Shape* BRepPrimAPI_MakeRevol_Loop(double[] points, double[] radii, int count,
             double[] pos, double[] ori, double angle);
 
-        [DllImport(Module1.Library)]
+        [DllImport(NativeMethods.Library)]
         private static extern unsafe TopoDS_Shape* BRepPrimAPI_MakeRevol_Dish(double[] pos, double[] ori, gp_Ax1* axis,
             double distance, double diameter, double height, double radius);
 

@@ -17,7 +17,7 @@ namespace DataExchangeFacade
 
         public abstract void accept(ComponentVisitor v);
 
-        [DllImport(Module1.Library)]
+        [DllImport(NativeMethods.Library)]
         private static extern unsafe void TopoDS_Shape_Dispose(TopoDS_Shape* shape);
       
         public unsafe IComponent()

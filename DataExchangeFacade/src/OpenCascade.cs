@@ -50,53 +50,55 @@ namespace DataExchangeFacade
     /// <summary>
     /// The shape list and its iterator in the native library (libDataExchangeNative.so).
     /// </summary>
-    public static unsafe class Module1
+    public static unsafe class NativeMethods
     {
         public const string Library = "DataExchangeNative";
 
-        [DllImport(Library, EntryPoint = "TopoDS_ListOfShape_New")]
+        [DllImport(Library)]
         public static extern TopoDS_ListOfShape* TopoDS_ListOfShape_New();
 
-        [DllImport(Library, EntryPoint = "TopoDS_ListOfShape_Append")]
+        [DllImport(Library)]
         public static extern void TopoDS_ListOfShape_Append(TopoDS_ListOfShape* list, TopoDS_Shape* shape);
 
-        [DllImport(Library, EntryPoint = "TopoDS_ListIteratorOfListOfShape_New")]
+        [DllImport(Library)]
         public static extern TopoDS_ListIteratorOfListOfShape* TopoDS_ListIteratorOfListOfShape_New();
 
         /// <summary>
         /// Frees the list.
         /// </summary>
-        [DllImport(Library, EntryPoint = "TopoDS_ListOfShape_Dispose")]
-        public static extern void sk(void* list, uint flags);
+        [DllImport(Library)]
+        public static extern void TopoDS_ListOfShape_Dispose(TopoDS_ListOfShape* list);
 
         /// <summary>
         /// Frees the iterator.
         /// </summary>
-        [DllImport(Library, EntryPoint = "TopoDS_ListIteratorOfListOfShape_Dispose")]
-        public static extern void vs(void* iterator);
+        [DllImport(Library)]
+        public static extern void TopoDS_ListIteratorOfListOfShape_Dispose(TopoDS_ListIteratorOfListOfShape* iterator);
 
         /// <summary>
         /// Binds the iterator to the start of the list.
         /// </summary>
-        [DllImport(Library, EntryPoint = "TopoDS_ListIteratorOfListOfShape_Initialize")]
-        public static extern void aku(TopoDS_ListIteratorOfListOfShape* iterator, TopoDS_ListOfShape* list);
+        [DllImport(Library)]
+        public static extern void TopoDS_ListIteratorOfListOfShape_Initialize(TopoDS_ListIteratorOfListOfShape* iterator,
+            TopoDS_ListOfShape* list);
 
         /// <summary>
         /// 1 while the iterator has a current shape, else 0.
         /// </summary>
-        [DllImport(Library, EntryPoint = "TopoDS_ListIteratorOfListOfShape_More")]
-        public static extern uint vq(TopoDS_ListIteratorOfListOfShape* iterator);
+        [DllImport(Library)]
+        public static extern uint TopoDS_ListIteratorOfListOfShape_More(TopoDS_ListIteratorOfListOfShape* iterator);
 
         /// <summary>
         /// Steps the iterator to the next shape.
         /// </summary>
-        [DllImport(Library, EntryPoint = "TopoDS_ListIteratorOfListOfShape_Next")]
-        public static extern void akt(TopoDS_ListIteratorOfListOfShape* iterator);
+        [DllImport(Library)]
+        public static extern void TopoDS_ListIteratorOfListOfShape_Next(TopoDS_ListIteratorOfListOfShape* iterator);
 
         /// <summary>
         /// The iterator's current shape, owned by the list.
         /// </summary>
-        [DllImport(Library, EntryPoint = "TopoDS_ListIteratorOfListOfShape_Value")]
-        public static extern TopoDS_Shape* aks(TopoDS_ListIteratorOfListOfShape* iterator);
+        [DllImport(Library)]
+        public static extern TopoDS_Shape* TopoDS_ListIteratorOfListOfShape_Value(
+            TopoDS_ListIteratorOfListOfShape* iterator);
     }
 }

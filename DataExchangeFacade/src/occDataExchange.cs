@@ -113,26 +113,26 @@ namespace DataExchangeFacade
             using (ExportVisitor exportVisitor = new ExportVisitor())
             {
                 mRootElement.accept(exportVisitor);
-                TopoDS_ListOfShape* shapes = Module1.TopoDS_ListOfShape_New();
+                TopoDS_ListOfShape* shapes = NativeMethods.TopoDS_ListOfShape_New();
                 for (exportVisitor.init(); exportVisitor.more(); exportVisitor.next())
                 {
-                    Module1.TopoDS_ListOfShape_Append(shapes, exportVisitor.current());
+                    NativeMethods.TopoDS_ListOfShape_Append(shapes, exportVisitor.current());
                 }
                 writer(shapes, mFileName);
-                Module1.sk(shapes, 1u);
+                NativeMethods.TopoDS_ListOfShape_Dispose(shapes);
             }
         }
 
-        [DllImport(Module1.Library)]
+        [DllImport(NativeMethods.Library)]
         private static extern unsafe int IGESControl_Writer_Write(TopoDS_ListOfShape* shapes, string fileName);
 
-        [DllImport(Module1.Library)]
+        [DllImport(NativeMethods.Library)]
         private static extern unsafe int STEPControl_Writer_Write(TopoDS_ListOfShape* shapes, string fileName);
 
-        [DllImport(Module1.Library)]
+        [DllImport(NativeMethods.Library)]
         private static extern unsafe int StlAPI_Writer_Write(TopoDS_ListOfShape* shapes, string fileName);
 
-        [DllImport(Module1.Library)]
+        [DllImport(NativeMethods.Library)]
         private static extern unsafe int Lib3dsFile_Save(TopoDS_ListOfShape* shapes, string fileName);
 
         private void Release()
