@@ -87,8 +87,7 @@ namespace DataExchangeFacade
         /// </summary>
         public unsafe double[] getLocation()
         {
-            double[] pos = null;
-            pos = new double[3];
+            double[] pos = new double[3];
             
             pos[0] = gp_Ax1_Location(mAxis)->X();
             pos[1] = gp_Ax1_Location(mAxis)->Y();
@@ -99,8 +98,7 @@ namespace DataExchangeFacade
 
         public unsafe double[] getDirection()
         {
-            double[] dir = null;
-            dir = new double[3];
+            double[] dir = new double[3];
 
             dir[0] = gp_Ax1_Direction(mAxis)->X();
             dir[1] = gp_Ax1_Direction(mAxis)->Y();
@@ -115,8 +113,7 @@ namespace DataExchangeFacade
         /// </summary>
         public unsafe gp_Ax1* getAxis()
         {
-            gp_Ax1* axis = mAxis;
-            return axis;
+            return mAxis;
         }
 
         public void Dispose()

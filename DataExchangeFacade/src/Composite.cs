@@ -38,8 +38,7 @@ namespace DataExchangeFacade
 
         public override int countChild()
         {
-            int count = mElements.Count;
-            return count;
+            return mElements.Count;
         }
 
         /// <summary>
@@ -47,8 +46,7 @@ namespace DataExchangeFacade
         /// </summary>
         public override IComponent getChild(int index)
         {
-            IComponent comp = mElements[index];
-            return comp;
+            return mElements[index];
         }
     }
 

@@ -45,17 +45,13 @@ namespace DataExchangeFacade
         [DebuggerNonUserCode]
         private unsafe void Release()
         {
-            TopoDS_ListOfShape* a = mShapes;
-            checked
+            if (mShapes != null)
             {
-                if (a != null)
-                {
-                    NativeMethods.TopoDS_ListOfShape_Dispose(a);
-                    mShapes = null;
-                }
-                NativeMethods.TopoDS_ListIteratorOfListOfShape_Dispose(mShapeItr);
-                mShapeItr = null;
+                NativeMethods.TopoDS_ListOfShape_Dispose(mShapes);
+                mShapes = null;
             }
+            NativeMethods.TopoDS_ListIteratorOfListOfShape_Dispose(mShapeItr);
+            mShapeItr = null;
         }
 
         /// <summary>
@@ -89,97 +85,73 @@ namespace DataExchangeFacade
         /// </summary>
         public override void apply(Cap cap)
         {
-            checked
+            for (int i = 0; i < cap.countChild(); i++)
             {
-                for (int i = 0; i < ((Composite)cap).countChild(); i++)
-                {
-                    ((Composite)cap).getChild(i).setPosition(cap.getPosition());
-                    ((Composite)cap).getChild(i).setOrientation(cap.getOrientation());
-                }
+                cap.getChild(i).setPosition(cap.getPosition());
+                cap.getChild(i).setOrientation(cap.getOrientation());
             }
         }
 
         public override void apply(Weld weld)
         {
-            checked
+            for (int i = 0; i < weld.countChild(); i++)
             {
-                for (int i = 0; i < ((Composite)weld).countChild(); i++)
-                {
-                    ((Composite)weld).getChild(i).setPosition(weld.getPosition());
-                    ((Composite)weld).getChild(i).setOrientation(weld.getOrientation());
-                }
+                weld.getChild(i).setPosition(weld.getPosition());
+                weld.getChild(i).setOrientation(weld.getOrientation());
             }
         }
 
         public override void apply(Reducer reducer)
         {
-            checked
+            for (int i = 0; i < reducer.countChild(); i++)
             {
-                for (int i = 0; i < ((Composite)reducer).countChild(); i++)
-                {
-                    ((Composite)reducer).getChild(i).setPosition(reducer.getPosition());
-                    ((Composite)reducer).getChild(i).setOrientation(reducer.getOrientation());
-                }
+                reducer.getChild(i).setPosition(reducer.getPosition());
+                reducer.getChild(i).setOrientation(reducer.getOrientation());
             }
         }
 
         public override void apply(Elbow elbow)
         {
-            checked
+            for (int i = 0; i < elbow.countChild(); i++)
             {
-                for (int i = 0; i < ((Composite)elbow).countChild(); i++)
-                {
-                    ((Composite)elbow).getChild(i).setPosition(elbow.getPosition());
-                    ((Composite)elbow).getChild(i).setOrientation(elbow.getOrientation());
-                }
+                elbow.getChild(i).setPosition(elbow.getPosition());
+                elbow.getChild(i).setOrientation(elbow.getOrientation());
             }
         }
 
         public override void apply(Valve valve)
         {
-            checked
+            for (int i = 0; i < valve.countChild(); i++)
             {
-                for (int i = 0; i < ((Composite)valve).countChild(); i++)
-                {
-                    ((Composite)valve).getChild(i).setPosition(valve.getPosition());
-                    ((Composite)valve).getChild(i).setOrientation(valve.getOrientation());
-                }
+                valve.getChild(i).setPosition(valve.getPosition());
+                valve.getChild(i).setOrientation(valve.getOrientation());
             }
         }
 
         public override void apply(Tee tee)
         {
-            checked
+            for (int i = 0; i < tee.countChild(); i++)
             {
-                for (int i = 0; i < ((Composite)tee).countChild(); i++)
-                {
-                    ((Composite)tee).getChild(i).setPosition(tee.getPosition());
-                    ((Composite)tee).getChild(i).setOrientation(tee.getOrientation());
-                }
+                tee.getChild(i).setPosition(tee.getPosition());
+                tee.getChild(i).setOrientation(tee.getOrientation());
             }
         }
 
         public override void apply(Flange flange)
         {
-            checked
+            for (int i = 0; i < flange.countChild(); i++)
             {
-                for (int i = 0; i < ((Composite)flange).countChild(); i++)
-                {
-                    ((Composite)flange).getChild(i).setPosition(flange.getPosition());
-                    ((Composite)flange).getChild(i).setOrientation(flange.getOrientation());
-                }
+                flange.getChild(i).setPosition(flange.getPosition());
+                flange.getChild(i).setOrientation(flange.getOrientation());
             }
         }
 
         public override void apply(Nozzle nozzle)
         {
-            checked
+            for (int i = 0; i < nozzle.countChild(); i++)
             {
-                for (int i = 0; i < ((Composite)nozzle).countChild(); i++)
-                {
-                    ((Composite)nozzle).getChild(i).setPosition(nozzle.getPosition());
-                    ((Composite)nozzle).getChild(i).setOrientation(nozzle.getOrientation());
-                }
+                nozzle.getChild(i).setPosition(nozzle.getPosition());
+                nozzle.getChild(i).setOrientation(nozzle.getOrientation());
             }
         }
 

@@ -37,9 +37,7 @@ namespace DataExchangeFacade
         {
             if (mShape != null)
             {
-                TopoDS_Shape* DMFace = mShape;
-                if (DMFace != null)
-                    TopoDS_Shape_Dispose(DMFace);
+                TopoDS_Shape_Dispose(mShape);
                 mShape = null;
             }
         }
@@ -69,14 +67,12 @@ namespace DataExchangeFacade
 
         public virtual int countChild()
         {
-            int count = 0;
-            return count;
+            return 0;
         }
 
         public virtual IComponent getChild(int index)
         {
-            IComponent cp = null;
-            return cp;
+            return null;
         }
 
         public void setName(string name)

@@ -12,13 +12,10 @@ namespace DataExchangeFacade
         /// </summary>
         public override void accept(ComponentVisitor v)
         {
-            v.apply((Composite)this);
-            checked
+            v.apply(this);
+            for (int i = 0; i < countChild(); i++)
             {
-                for (int i = 0; i < ((Composite)this).countChild(); i++)
-                {
-                    ((Composite)this).getChild(i).accept(v);
-                }
+                getChild(i).accept(v);
             }
         }
     }

@@ -48,8 +48,7 @@ namespace DataExchangeFacade
         /// </summary>
         public void buildModel()
         {
-            ModelVisitor modelVisitor = null;
-            modelVisitor = new ModelVisitor();
+            ModelVisitor modelVisitor = new ModelVisitor();
             mRootElement.accept(modelVisitor);
         }
 
@@ -61,22 +60,22 @@ namespace DataExchangeFacade
         public void perform()
         {
             buildModel();
-            if (checked(this.mFileSuffix == ".iges"))
+            if (mFileSuffix == ".iges")
             {
                 exportIges();
                 return;
             }
-            if (checked(this.mFileSuffix == ".step"))
+            if (mFileSuffix == ".step")
             {
                 exportStep();
                 return;
             }
-            if (checked(this.mFileSuffix == ".stl"))
+            if (mFileSuffix == ".stl")
             {
                 exportStl();
                 return;
             }
-            if (checked(this.mFileSuffix == ".3ds"))
+            if (mFileSuffix == ".3ds")
             {
                 export3ds();
             }
