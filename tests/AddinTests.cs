@@ -64,7 +64,7 @@ namespace ModelDataExchange.Tests
   <SCOM NAME='/PS' PARA='50 60.3' />
 </WORL>");
             ModelFactory factory = new ModelFactory();
-            factory.initFacotry(DbElement.GetElement("/Z"));
+            factory.initFactory(DbElement.GetElement("/Z"));
             factory.buildModel();
 
             IComponent root = factory.getRoot();

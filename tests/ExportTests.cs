@@ -204,7 +204,7 @@ namespace ModelDataExchange.Tests
   </CATA>
 </WORL>");
             ModelFactory factory = new ModelFactory();
-            factory.initFacotry(DbElement.GetElement("/SITE"));
+            factory.initFactory(DbElement.GetElement("/SITE"));
             factory.buildModel();
             occDataExchange occ = new occDataExchange();
             string file = Path.GetTempFileName() + ".3ds";

@@ -27,8 +27,6 @@ namespace Aveva.Addin.ModelDataExchangeAddin
 
         public double EvalDouble(string strExpr)
         {
-            double dRet = 0.0;
-
             // Placeholders are replaced as plain, case-sensitive text with the attribute's string
             // form before parsing.
             if(strExpr.Contains("DDHEIGHT"))
@@ -62,9 +60,7 @@ namespace Aveva.Addin.ModelDataExchangeAddin
             DbExpression myExp = DbExpression.Parse(CommonTool.buildExpression(strExpr));
             // The expression is evaluated in the component's context and returned in internal
             // units.
-            dRet = mComponent.EvaluateDouble(myExp, DbAttributeUnit.INTERNAL);
-
-            return dRet;
+            return mComponent.EvaluateDouble(myExp, DbAttributeUnit.INTERNAL);
         }
         /// <summary>
         /// Text with a 'P' refers to a numbered point ("P2", or "-P2" reversed). Any other text is
@@ -184,14 +180,14 @@ namespace Aveva.Addin.ModelDataExchangeAddin
         /// <summary>
         /// Reversing flips only the direction. The location from PX, PY and PZ stays the same.
         /// </summary>
-        public void MakeCartesianPoint(DbElement pnt, bool isOpposte, AxisDirection ad)
+        public void MakeCartesianPoint(DbElement pnt, bool isOpposite, AxisDirection ad)
         {
             string strDirection = pnt.GetAsString(DbAttributeInstance.PTCD);
             double dx = EvalDouble(pnt.GetAsString(DbAttributeInstance.PX));
             double dy = EvalDouble(pnt.GetAsString(DbAttributeInstance.PY));
             double dz = EvalDouble(pnt.GetAsString(DbAttributeInstance.PZ));
             Direction dirRet = Direction.Create(strDirection);
-            if(isOpposte)
+            if(isOpposite)
             {
                 dirRet = dirRet.Opposite();
             }

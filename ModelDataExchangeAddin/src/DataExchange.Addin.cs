@@ -57,7 +57,7 @@ namespace Aveva.Addin.ModelDataExchangeAddin
             CommandBar lsCommandBar = commandBarManager.CommandBars.AddCommandBar("Model Export");
 
             // create a button tool with the command and add to root toolbar
-            commandBarManager.RootTools.AddButtonTool(dataExchangeCommand.Key, "Model Export", null, (Command) dataExchangeCommand);
+            commandBarManager.RootTools.AddButtonTool(dataExchangeCommand.Key, "Model Export", null, dataExchangeCommand);
 
             // add the tool to CommandBar
             lsCommandBar.Tools.AddTool(dataExchangeCommand.Key);
@@ -105,7 +105,7 @@ namespace Aveva.Addin.ModelDataExchangeAddin
                 occ.setFileSuffix(Path.GetExtension(SaveDialog.FileName));
 
             // use the model element to initialize model factory
-                mf.initFacotry(aModelElement);
+                mf.initFactory(aModelElement);
 
             // build the model data
                 mf.buildModel();

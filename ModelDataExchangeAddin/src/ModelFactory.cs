@@ -57,7 +57,7 @@ namespace Aveva.Addin.ModelDataExchangeAddin
       /// Must be called before either buildModel overload. Until then mRoot is null, and the first
       /// addChild on it throws.
       /// </summary>
-      public void initFacotry(DbElement  rootElem)
+      public void initFactory(DbElement  rootElem)
       {
         mQualifier.wrtQualifier = rootElem;
         mRootElement = rootElem;
@@ -87,19 +87,19 @@ namespace Aveva.Addin.ModelDataExchangeAddin
         // the same element and its component. Local queues let a nested call (for a catalogue
         // geometry set) run inside an outer walk.
         Queue<DbElement> dbElemQueue = new Queue<DbElement>();
-        Queue<IComponent> dscomElemQueue = new Queue<IComponent>();
+        Queue<IComponent> componentQueue = new Queue<IComponent>();
 
         IComponent cur = root;
         DbElement current = elem;
         dbElemQueue.Enqueue(current);
-        dscomElemQueue.Enqueue(cur);
+        componentQueue.Enqueue(cur);
 
         while (dbElemQueue.Count != 0)
         {
           // Peek rather than dequeue, so both heads stay paired while their members are enqueued.
           // Both are dequeued together at the end.
           current = dbElemQueue.Peek();
-          cur = dscomElemQueue.Peek();
+          cur = componentQueue.Peek();
 
           // Members become children in database member order. Example: root R with members A and
           // B, where A owns A1: the queue runs R, A, B, A1. An element with no members adds
@@ -111,10 +111,10 @@ namespace Aveva.Addin.ModelDataExchangeAddin
             // Every member is enqueued whatever its type, so members of unrecognised types are
             // still converted.
             dbElemQueue.Enqueue(e);
-            dscomElemQueue.Enqueue(child);
+            componentQueue.Enqueue(child);
           }
           dbElemQueue.Dequeue();
-          dscomElemQueue.Dequeue();
+          componentQueue.Dequeue();
         }
       }
 
@@ -141,7 +141,7 @@ namespace Aveva.Addin.ModelDataExchangeAddin
           }
           else if (type == "EQUI")
           {
-              cur = makeEquiment(elem);
+              cur = makeEquipment(elem);
           }
           else if (type == "NOZZ")
           {
@@ -295,7 +295,7 @@ namespace Aveva.Addin.ModelDataExchangeAddin
         return scur;
       }
 
-      public IComponent makeEquiment(DbElement elem)
+      public IComponent makeEquipment(DbElement elem)
       {
         Composite scur = new Composite();
         double[] dPos = elem.GetDoubleArray (DbAttributeInstance.POS, mQualifier);
@@ -440,12 +440,12 @@ namespace Aveva.Addin.ModelDataExchangeAddin
         // The leave tube is looked up by name through a database expression built from this
         // element's NAME.
         string ileave = "ileave tube of " + elem.GetString(DbAttributeInstance.NAME);
-        DbElement tubefIleave = DbElement.GetElement(ileave);
+        DbElement leaveTube = DbElement.GetElement(ileave);
 
         // When the element has no leave tube, the lookup is not valid and no tubing is added.
-        if (tubefIleave.IsValid)
+        if (leaveTube.IsValid)
         {
-          IComponent tubing = makeTubing(tubefIleave);
+          IComponent tubing = makeTubing(leaveTube);
           tubing.setOrientation(dOri);
           mRoot.addChild(tubing);
         }
