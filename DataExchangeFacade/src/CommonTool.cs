@@ -15,11 +15,10 @@ namespace DataExchangeFacade
         /// </summary>
         public static string buildExpression(string expr)
         {
-            string rtn = null;
+            string rtn = expr;
             string[] eqtn = null;
             bool simplifyFlag = true;
 
-            rtn = expr;
             Stack<string> numStack = new Stack<string>();
             Stack<string> opStack = new Stack<string>();
 
