@@ -73,7 +73,7 @@ namespace Aveva.Addin.ModelDataExchangeAddin
             double[] pntDirection = new double[3] {0.0,0.0,1.0};
             bool isOpposite = false;
   
-            Direction ret;
+            Direction dir;
 
             // Every '-' and 'P' becomes a space, so "-P3" becomes 3. Any other leftover character
             // makes Int32.Parse throw.
@@ -92,10 +92,10 @@ namespace Aveva.Addin.ModelDataExchangeAddin
             }
             else
             {
-                ret = Direction.Create(strExpr);
-                pntDirection[0] = ret.East;
-                pntDirection[1] = ret.North;
-                pntDirection[2] = ret.Up;
+                dir = Direction.Create(strExpr);
+                pntDirection[0] = dir.East;
+                pntDirection[1] = dir.North;
+                pntDirection[2] = dir.Up;
 
                 ad.setLocation(pntLocation);
                 ad.setDirection(pntDirection);
@@ -113,30 +113,30 @@ namespace Aveva.Addin.ModelDataExchangeAddin
             int nNumb = 0;
 
             DbElement pntSegment = mComponent.GetElement(DbAttributeInstance.PTRE);
-            foreach(DbElement ret in pntSegment.Members())
+            foreach(DbElement pnt in pntSegment.Members())
             {
-                nNumb = ret.GetInteger(DbAttributeInstance.NUMB);
+                nNumb = pnt.GetInteger(DbAttributeInstance.NUMB);
                 if(nPntNum == nNumb)
                 {
-                    string strType = ret.GetString(DbAttributeInstance.TYPE);
+                    string strType = pnt.GetString(DbAttributeInstance.TYPE);
                     if("PTAX" == strType)
                     {
-                        MakeAxialPoint(ret, isOpposite, ad);
+                        MakeAxialPoint(pnt, isOpposite, ad);
                         break;
                     }
                     else if("PTCA" == strType)
                     {
-                        MakeCartesianPoint(ret, isOpposite, ad);
+                        MakeCartesianPoint(pnt, isOpposite, ad);
                         break;
                     }
                     else if("PTMI" == strType)
                     {
-                        MakeMixedTypePoint(ret, isOpposite, ad);
+                        MakeMixedTypePoint(pnt, isOpposite, ad);
                         break;
                     }
                     else if ("PTPOS" == strType)
                     {
-                        MakePositionTypePoint(ret, isOpposite, ad);
+                        MakePositionTypePoint(pnt, isOpposite, ad);
                         break;
                     }
                     else
